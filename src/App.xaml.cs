@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace CreateSite
+{
+    public partial class App : Application
+    {
+    }
+}
