@@ -206,9 +206,7 @@ namespace CreateSite
             // Настройка диалогового окна
             SaveFileDialog File = new SaveFileDialog();
             File.FileName = "movies_1.json"; 
-            // The dialog filter allows only .json; this extension is added only when the user
-            // types a name without one.
-            File.DefaultExt = ".csv"; 
+            File.DefaultExt = ".json"; 
             File.Filter = "Json documents (.json)|*.json"; 
 
             // Отображение диалогового окна File 
