@@ -61,14 +61,16 @@ namespace CreateSite
             // otherwise passes through unchanged.
             text = text.Replace("titles\": {", "titles\": [");
             text = text.Replace("}}}", "}]}");
+            // An empty catalogue has no title brace before the closing ones.
+            text = text.Replace("[}}", "[]}");
             // Drops the colon and brace after each key, so {"t1": {"data": ...}} becomes {"id":
-            // "t1", "data": ...} once the next replacement runs. The order of these four
+            // "t1", "data": ...} once the next replacements run. The order of these
             // replacements matters.
             text = text.Replace(": {", ", ");
-            // Wraps every value that starts with "id" into an object with an id field, so a
-            // title's key becomes its id property. A quote followed by id anywhere else in the
-            // text is rewritten too.
-            text = text.Replace("\"id", "{\"id\": \"id");
+            // Opens an object with an id field before the first title's key and after each
+            // title's closing brace, so a title's key, whatever it is, becomes its id property.
+            text = text.Replace("[\"", "[{\"id\": \"");
+            text = text.Replace("},", "},{\"id\": ");
             return text;
         }
 
