@@ -21,18 +21,18 @@ namespace CreateSite
         private void _MenuItem_Click_OpenFile(object sender, RoutedEventArgs e)
         {
             // Настройка диалогового окна
-            OpenFileDialog File = new OpenFileDialog();
-            File.DefaultExt = ".json";
-            File.Filter = "Json documents (.json)|*.json";
+            OpenFileDialog dialog = new OpenFileDialog();
+            dialog.DefaultExt = ".json";
+            dialog.Filter = "Json documents (.json)|*.json";
 
             // Отображение диалогового окна Open File 
-            Nullable<bool> result = File.ShowDialog();
+            Nullable<bool> result = dialog.ShowDialog();
 
             // Обработка результата
             if (result == true)
             {
                 // Получение Пути и Имени файла
-                string filename = File.FileName;
+                string filename = dialog.FileName;
                 deserialize(modification(readFile(filename)));
             }
         }
@@ -206,19 +206,19 @@ namespace CreateSite
         private void _MenuItem_Click_SeveFile(object sender, RoutedEventArgs e)
         {
             // Настройка диалогового окна
-            SaveFileDialog File = new SaveFileDialog();
-            File.FileName = "movies_1.json"; 
-            File.DefaultExt = ".json"; 
-            File.Filter = "Json documents (.json)|*.json"; 
+            SaveFileDialog dialog = new SaveFileDialog();
+            dialog.FileName = "movies_1.json"; 
+            dialog.DefaultExt = ".json"; 
+            dialog.Filter = "Json documents (.json)|*.json"; 
 
-            // Отображение диалогового окна File 
-            Nullable<bool> result = File.ShowDialog();
+            // Отображение диалогового окна Save File 
+            Nullable<bool> result = dialog.ShowDialog();
 
             // Обработка результата
             if (result == true)
             {
                 // Получение Пути и Имени файла
-                string filename = File.FileName;
+                string filename = dialog.FileName;
                 writFile(filename);
             }
         }
