@@ -289,7 +289,7 @@ namespace CreateSite
         public Titl()
         {
             // The list is created before deserialization sets dl, which adds to it.
-            file_info = new List<CreateSite.Info_File>();
+            file_info = new List<Info_File>();
         }
         // json  { }
         public string id { get => Id; set => Id = value; }
