@@ -164,8 +164,8 @@ namespace CreateSite
         {
             if (_listBox_ItemsJson.SelectedItem != null)
             {
-                Titl t1 = (Titl)_listBox_ItemsJson.SelectedItem;
-                t1.file_info.Add(new Info_File("Язык", "Тип", "ID Файла"));
+                Titl titl = (Titl)_listBox_ItemsJson.SelectedItem;
+                titl.file_info.Add(new Info_File("Язык", "Тип", "ID Файла"));
 
                 // Stepping the selection away and back refreshes the bound file list, because
                 // List<Info_File> sends no change notifications. On the first item the index goes
@@ -183,9 +183,9 @@ namespace CreateSite
         {
             if (_listBox_url.SelectedItem != null)
             {
-                Titl t1 = (Titl)_listBox_ItemsJson.SelectedItem;
+                Titl titl = (Titl)_listBox_ItemsJson.SelectedItem;
                 int index = _listBox_url.SelectedIndex;
-                t1.file_info.Remove((Info_File)_listBox_url.SelectedItem);
+                titl.file_info.Remove((Info_File)_listBox_url.SelectedItem);
 
                 // Same refresh as when adding; the file selection is then moved to the previous
                 // entry, or to none if the first one was removed.
@@ -234,12 +234,12 @@ namespace CreateSite
                 foreach (Titl titl in _listBox_ItemsJson.Items)
                 {
                     adres = "";
-                    foreach (Info_File id_file in titl.file_info)
+                    foreach (Info_File file in titl.file_info)
                     {
                         if (adres != "")
-                            adres += "|" + id_file.language + ":" + id_file.type + ":" + id_file.id_file;
+                            adres += "|" + file.language + ":" + file.type + ":" + file.id_file;
                         else
-                            adres += id_file.language + ":" + id_file.type + ":" + id_file.id_file;
+                            adres += file.language + ":" + file.type + ":" + file.id_file;
                     }
 
                     // Only the last title is written without a trailing comma, so the file stays
@@ -303,13 +303,13 @@ namespace CreateSite
             set
             {
                 Data = value;
-                string[] d1 = Data.Split('|');
-                year = d1[0];
-                teg = d1[1];
-                author = d1[2];
-                rating = d1[3];
-                id_video = d1[4];
-                poster = d1[5];
+                string[] fields = Data.Split('|');
+                year = fields[0];
+                teg = fields[1];
+                author = fields[2];
+                rating = fields[3];
+                id_video = fields[4];
+                poster = fields[5];
             }
         }
         // json  { "data" }
@@ -335,11 +335,11 @@ namespace CreateSite
                 Dl = value;
                 if (Dl != "")
                 {
-                    string[] d1 = Dl.Split('|');
-                    for (int i = 0; i < d1.Length; i++)
+                    string[] files = Dl.Split('|');
+                    for (int i = 0; i < files.Length; i++)
                     {
-                        string[] d2 = d1[i].Split(':');
-                        file_info.Add(new Info_File(d2[0], d2[1], d2[2]));
+                        string[] fields = files[i].Split(':');
+                        file_info.Add(new Info_File(fields[0], fields[1], fields[2]));
                     }
                 }
             }
